@@ -120,24 +120,26 @@ public class GameTests
     [Fact]
     public void ACandlePuzzleIsSolvedByTimeOrByTheRoll()
     {
+        // One click, a second of waiting, then the click that solves it.
+        void SolvedBySecondClick()
+        {
+            Click(_scene.Candles.Objectives[0]);
+            Wait(1);
+            Assert.Equal(EPuzzleState.Ongoing, _scene.Candles.PuzzleState);
+            Click(_scene.Candles.Objectives[0]);
+            Assert.Equal(EPuzzleState.Success, _scene.Candles.PuzzleState);
+        }
+
         _scene.Command("key");
         _scene.Candles.MaxSecondsToSolve = 1;
-        Click(_scene.Candles.Objectives[0]);
-        Wait(1);
-        Assert.Equal(EPuzzleState.Ongoing, _scene.Candles.PuzzleState);
-        Click(_scene.Candles.Objectives[0]);
-        Assert.Equal(EPuzzleState.Success, _scene.Candles.PuzzleState);
+        SolvedBySecondClick();
 
         NewScene();
         _scene.Command("key");
         _scene.Candles.SuccessPercentage = 100;
         _scene.Candles.MinSecondsToSolve = 0.5f;
         _scene.Candles.MinActionsToSolve = 2;
-        Click(_scene.Candles.Objectives[0]);
-        Wait(1);
-        Assert.Equal(EPuzzleState.Ongoing, _scene.Candles.PuzzleState);
-        Click(_scene.Candles.Objectives[0]);
-        Assert.Equal(EPuzzleState.Success, _scene.Candles.PuzzleState);
+        SolvedBySecondClick();
     }
 
     [Fact]
