@@ -43,6 +43,13 @@ public class StoneScript : InteractionBehaviour
         moveEventDescr.createInstance(out fmodEventInstance_Move);
     }
 
+    private void OnDestroy()
+    {
+        // The instance outlives the stone unless it is stopped and released with it.
+        fmodEventInstance_Move.stop(STOP_MODE.IMMEDIATE);
+        fmodEventInstance_Move.release();
+    }
+
     private void Trigger()
     {
     }

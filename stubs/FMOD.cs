@@ -1,6 +1,6 @@
 // Stand-in for FMOD's Unity integration (FMODUnity, FMOD, FMOD.Studio): not FMOD, and it plays no sound.
-// Only the members that src/ calls: it prints each event as it is played, started or stopped, and keeps
-// whether an instance plays.
+// Only the members that src/ calls: it prints each event as it is played, started, stopped or released, and
+// keeps whether an instance plays.
 using System;
 using UnityEngine;
 
@@ -66,6 +66,12 @@ namespace FMOD.Studio
         {
             playing = false;
             Console.WriteLine("sound stopped: " + path);
+            return FMOD.RESULT.OK;
+        }
+
+        public FMOD.RESULT release()
+        {
+            Console.WriteLine("sound released: " + path);
             return FMOD.RESULT.OK;
         }
 

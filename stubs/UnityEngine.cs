@@ -162,7 +162,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object that DontDestroyOnLoad did not keep, with its components and pending invokes.
+        /// Destroys every object that DontDestroyOnLoad did not keep, with its components and pending invokes, and
+        /// sends OnDestroy to each of its behaviours that awoke.
         /// </summary>
         public static void UnloadScene()
         {
@@ -171,6 +172,7 @@ namespace UnityEngine
                 var root = gameObject.transform;
                 while (root.parent is not null) root = root.parent;
                 if (root.gameObject.kept) continue;
+                gameObject.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList().ForEach(b => Send(b, "OnDestroy"));
                 gameObject.destroyed = true;
                 gameObject.components.ForEach(c => c.destroyed = true);
                 GameObject.all.Remove(gameObject);

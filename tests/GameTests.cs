@@ -191,6 +191,13 @@ public class GameTests
         Wait(1.1f);
         Assert.InRange(stones[1].transform.position.y, 0, 0.02f);
         Assert.True(string.IsNullOrEmpty(_scene.Quote.text) || Quotes("stone").Contains(_scene.Quote.text));
+
+        // A stone unloaded while it moves stops and releases its move sound.
+        Click(stones[2]);
+        int unloadedAt = _output.ToString().Length;
+        NewScene();
+        Assert.Contains("sound stopped: event:/Stones/Move\nsound released: event:/Stones/Move",
+            _output.ToString().Substring(unloadedAt).Replace("\r", ""));
     }
 
     [Fact]
