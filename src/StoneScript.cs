@@ -82,10 +82,9 @@ public class StoneScript : InteractionBehaviour
 
 
 
-            Vector3 temp = transform.position;
             // The stone stops once it is downPosOffset below its start, and may overshoot by one
             // frame's travel.
-            if (temp.y <= _upperPosition.y - downPosOffset)
+            if (transform.position.y <= _upperPosition.y - downPosOffset)
             {
                 _movement = EMovement.LowerPos;
 
