@@ -28,9 +28,9 @@ public class BellPuzzle : MonoBehaviour
             RaycastHit hitInfo = new RaycastHit();
             if (Physics.Raycast(ray, out hitInfo, 100))
             {
-                InteractionBehaviour temp =
+                InteractionBehaviour objective =
                     hitInfo.collider.gameObject.GetComponent<InteractionBehaviour>();
-                if (temp != null)
+                if (objective != null)
                 {
                     // The timer starts on the first successful hit, not on scene start, so idle
                     // time before the first click never counts.
@@ -38,7 +38,7 @@ public class BellPuzzle : MonoBehaviour
                     {
                         _startTime = Time.time;
                     }
-                    temp.Interact();
+                    objective.Interact();
                     _actionsTaken++;
                     _actionsSinceLastFailure++;
                     // Interact runs before the check, so the bell index set by the clicked bell is
@@ -50,9 +50,9 @@ public class BellPuzzle : MonoBehaviour
                     if (PuzzleState == EPuzzleState.Fail)
                     {
                         FMODUnity.RuntimeManager.PlayOneShot("event:/Bells/Failure", Vector3.zero);
-                        var quote = new RandomQuotes();
-                        Quote r = quote.getQuote(RandomQuotes.ETopics.Bell);
-                        SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(r.Quotation + ", " + r.Author);
+                        var randomQuotes = new RandomQuotes();
+                        Quote quote = randomQuotes.getQuote(RandomQuotes.ETopics.Bell);
+                        SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(quote.Quotation + ", " + quote.Author);
                     }
                 }
             }
@@ -115,16 +115,16 @@ public class BellPuzzle : MonoBehaviour
     /// </summary>
     public void setBellIndex(BellScript bell)
     {
-        int temp = 0;
+        int index = 0;
         foreach(InteractionBehaviour b in Objectives)
         {
             if (b == bell)
             {
                 break;
             }
-            temp++;
+            index++;
         }
-        lastBellIndex = temp;
+        lastBellIndex = index;
     }
 
     public void playSound()

@@ -27,15 +27,15 @@ public class CandlePuzzle : MonoBehaviour
             RaycastHit hitInfo = new RaycastHit();
             if (Physics.Raycast(ray, out hitInfo, 100))
             {
-                InteractionBehaviour temp =
+                InteractionBehaviour objective =
                     hitInfo.collider.gameObject.GetComponent<InteractionBehaviour>();
-                if (temp != null)
+                if (objective != null)
                 {
                     if (float.IsNaN(_startTime))
                     {
                         _startTime = Time.time;
                     }
-                    temp.Interact();
+                    objective.Interact();
                     _actionsTaken++;
                     _actionsSinceLastFailure++;
                     PuzzleState = CheckSolution();
@@ -105,9 +105,9 @@ public class CandlePuzzle : MonoBehaviour
         }
         PuzzleState = EPuzzleState.Ongoing;
         SingletonBehaviour<GameStateManager>.Instance.GameState = EGameState.CandlePuzzle;
-        var quote = new RandomQuotes();
-        Quote r = quote.getQuote(RandomQuotes.ETopics.Candle);
-        SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(r.Quotation + ", " + r.Author);
+        var randomQuotes = new RandomQuotes();
+        Quote quote = randomQuotes.getQuote(RandomQuotes.ETopics.Candle);
+        SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(quote.Quotation + ", " + quote.Author);
 
     }
 }

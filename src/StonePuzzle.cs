@@ -29,15 +29,15 @@ public class StonePuzzle : MonoBehaviour
             RaycastHit hitInfo = new RaycastHit();
             if (Physics.Raycast(ray, out hitInfo, 100))
             {
-                InteractionBehaviour temp =
+                InteractionBehaviour objective =
                     hitInfo.collider.gameObject.GetComponent<InteractionBehaviour>();
-                if (temp != null)
+                if (objective != null)
                 {
                     if (float.IsNaN(_startTime))
                     {
                         _startTime = Time.time;
                     }
-                    temp.Interact();
+                    objective.Interact();
                     _actionsTaken++;
                     _actionsSinceLastFailure++;
                     PuzzleState = CheckSolution();
@@ -59,9 +59,9 @@ public class StonePuzzle : MonoBehaviour
         // Range(1, 3) yields 1 or 2, so a quote shows about half the time.
         if (Random.Range(1, 3) == 2)
         {
-            var quote = new RandomQuotes();
-            Quote r = quote.getQuote(RandomQuotes.ETopics.Stone);
-            SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(r.Quotation + ", " + r.Author);
+            var randomQuotes = new RandomQuotes();
+            Quote quote = randomQuotes.getQuote(RandomQuotes.ETopics.Stone);
+            SingletonBehaviour<GameManager>.Instance.GuiManager.ShowInspiration(quote.Quotation + ", " + quote.Author);
         }
     }
 
